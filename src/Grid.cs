@@ -281,9 +281,9 @@ namespace Flatlands
                             if (!keep)
                             {
                                 tiles.RemoveAt(tileToMoveIndex);
-                                success = true;
-                                break;
                             }
+                            success = true;
+                            break;
                         }
                         else
                         {

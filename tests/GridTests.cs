@@ -136,6 +136,21 @@ namespace Flatlands.Tests
         }
 
         [Fact]
+        public void SplitOntoAnOccupiedCellLeavesOneTileOnEach()
+        {
+            WithGrid(grid =>
+            {
+                Put(grid, 0, 0, TileType.Town);
+                Put(grid, 1, 0, TileType.City);
+                Assert.True(grid.selectTileToMove(Cell(0, 0)));
+                Assert.True(grid.moveTile(Cell(1, 0), fixture.game.Content));
+                Assert.Equal(2, grid.getInfo().Population);
+                Assert.Equal(1, Clear(grid, 0, 0));
+                Assert.Equal(1, Clear(grid, 1, 0));
+            });
+        }
+
+        [Fact]
         public void PushedColumnSlidesOffAndIsRemoved()
         {
             WithGrid(grid =>
