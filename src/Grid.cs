@@ -111,13 +111,13 @@ namespace Flatlands
             // The tile's position is restored on every rejected placement, so a failed drop leaves
             // it where it was.
             Vector2 temp = tile.Position; // save current position
-            if (tiles.Count > numTiles) { tile.Position = temp; return validPlacement; }
+            if (tiles.Count > numTiles || !hitBox.Contains(mousePos)) { tile.Position = temp; return validPlacement; }
 
             int insertIndex = -1;
 
             tile.load(content);
             // calcGridPos returns Vector2.Zero when the point hits no cell, so a click off the
-            // board is placed at the origin.
+            // board is refused above.
             tile.Position = calcGridPos(new Rectangle((int)mousePos.X, (int)mousePos.Y, 1, 1));
             foreach (Tiles.Tile t in tiles)
             {
@@ -156,7 +156,7 @@ namespace Flatlands
         public bool addTile(Vector2 mousePos, ContentManager content)
         {
             bool validPlacement = false;
-            if (tiles.Count > numTiles) { return validPlacement; }
+            if (tiles.Count > numTiles || !hitBox.Contains(mousePos)) { return validPlacement; }
 
             int insertIndex = -1;
 

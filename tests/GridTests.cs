@@ -62,6 +62,7 @@ namespace Flatlands.Tests
             {
                 Assert.True(grid.addTile(Cell(1, 1), fixture.game.Content));
                 Assert.False(grid.addTile(Cell(1, 1), fixture.game.Content));
+                Assert.False(grid.addTile(new Vector2(100, 100), fixture.game.Content));
                 Assert.Equal(1, grid.getInfo().Population);
                 Assert.Equal(3, grid.getInfo().Nature);
                 Assert.Equal(1, Clear(grid, 1, 1));
