@@ -58,7 +58,7 @@ namespace Flatlands
 
                 // One warning per column, placed 100 pixels above the grid and indexed by column
                 // to match selectedColumns.
-                Tiles.Warning temp = new Tiles.Warning(new Vector2((int)pos.X + gridHitBox.Width * i, pos.Y - 100));
+                Tiles.Warning temp = new Tiles.Warning(new Vector2(pos.X + gridHitBox.Width * i, pos.Y - 100));
                 temp.load(content);
                 warnings.Add(temp);
             }
@@ -258,7 +258,7 @@ namespace Flatlands
             bool success = false;
 
             Rectangle mouseRect = new Rectangle((int)mousePos.X, (int)mousePos.Y, 1, 1);
-            Vector2 tileToMovePos = calcGridPos(new Rectangle((int)mousePos.X, (int)mousePos.Y, 1, 1));
+            Vector2 tileToMovePos = calcGridPos(mouseRect);
             Rectangle tileToMoveHitBox = new Rectangle((int)tileToMovePos.X, (int)tileToMovePos.Y, tiles[tileToMoveIndex].hitBox.Width, tiles[tileToMoveIndex].hitBox.Height);
             if (hitBox.Intersects(mouseRect) && checkValid(tiles[tileToMoveIndex].hitBox, tileToMoveHitBox))
             {
@@ -385,8 +385,8 @@ namespace Flatlands
             int randomNum = 0;
             for (int i = 0; i < numberGen; i++)
             {
-                randomNum = random.Next(0, 3);
-                while (selectedColumns.Contains(randomNum)) randomNum = random.Next(0, 3);
+                randomNum = random.Next(0, numColumns);
+                while (selectedColumns.Contains(randomNum)) randomNum = random.Next(0, numColumns);
                 selectedColumns.Add(randomNum);
                 // Warnings were cleared above, so toggle switches each chosen light on.
                 warnings[randomNum].toggle();
