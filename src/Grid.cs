@@ -334,7 +334,7 @@ namespace Flatlands
         }
 
         // Check if rectangle is next to another one in the style of a Von Neumann neighborhood
-        public bool checkValid(Rectangle rect, Rectangle mouseRect)
+        public bool checkValid(Rectangle rect, Rectangle target)
         {
             bool check = false;
             Rectangle top = new Rectangle(rect.X, rect.Y - rect.Height, rect.Width, rect.Height);
@@ -342,7 +342,7 @@ namespace Flatlands
             Rectangle left = new Rectangle(rect.X - rect.Width, rect.Y, rect.Width, rect.Height);
             Rectangle right = new Rectangle(rect.X + rect.Width, rect.Y, rect.Width, rect.Height);
 
-            if (top.Intersects(mouseRect) || bottom.Intersects(mouseRect) || left.Intersects(mouseRect) || right.Intersects(mouseRect))
+            if (top.Intersects(target) || bottom.Intersects(target) || left.Intersects(target) || right.Intersects(target))
             {
                 check = true;
             }
